@@ -1,0 +1,45 @@
+using Drarora.CodeContracts.Code;
+using Drarora.CodeContracts.Translation.Model;
+using Drarora.Model.OCL;
+using Drarora.Model.OCL.Types;
+
+namespace Drarora.CodeContracts.Translation.Implementation
+{
+  abstract class OperationCall<T> : IExpression
+    where T : IOperationImplementation
+  {
+    protected abstract Expression CreateExpressionCode();
+    
+    public T Implementation { get; private set; }
+    public Translation Translation { get; private set; }
+    public OperationCallExp CallExpression { get; private set; }
+    public Expression ExpressionCode { get; private set; }
+      
+
+    public bool HasError { get; protected set; }
+    public virtual bool IsOldValue
+    {
+      get { return CallExpression.IsOldValue; }
+    }
+    public bool IsWrapped
+    {
+      get { return true; }
+    }
+
+    public OperationCall(Translation translation, OperationCallExp callExpression, T implementation)
+    {
+      Translation = translation;
+      Implementation = implementation;
+      CallExpression = callExpression;
+    }
+
+    public void CreateCode()
+    {
+      ExpressionCode = CreateExpressionCode();
+    }
+    public virtual void SolveAttributes()
+    {
+
+    }
+  }
+}
