@@ -3,6 +3,7 @@ using Drarora.CodeContracts.Translation.Model;
 using Drarora.CodeContracts.Translation;
 using Drarora.Model.OCL.Types;
 using Drarora.Model.OCL.AST;
+using OperationCallExp = Drarora.CodeContracts.Translation.Model.OperationCallExp;
 
 namespace Drarora.CodeContracts.Translation.Implementation {
     class CatchingOperationImplementation : StaticOperationImplementation {
@@ -14,7 +15,7 @@ namespace Drarora.CodeContracts.Translation.Implementation {
         }
 
         class CatchingOperationCall : OperationCall<CatchingOperationImplementation> {
-            public CatchingOperationCall(Model.Translation translation, OperationCallExp callExpression, CatchingOperationImplementation implementation) 
+            public CatchingOperationCall(Translation translation, OperationCallExp callExpression, CatchingOperationImplementation implementation) 
                 : base(translation, callExpression, implementation) { }
 
             protected override Expression CreateExpressionCode() {

@@ -4,6 +4,7 @@ using Drarora.CodeContracts.Code;
 using Drarora.CodeContracts.Translation.Model;
 using Drarora.Model.OCL.AST;
 using Drarora.Model.OCL.Types;
+using OperationCallExp = Drarora.CodeContracts.Translation.Model.OperationCallExp;
 
 namespace Drarora.CodeContracts.Translation.Implementation {
     class CollectionAddOperationImplementation : IOperationImplementation {
@@ -35,7 +36,7 @@ namespace Drarora.CodeContracts.Translation.Implementation {
         #endregion
 
         private class CollectionAddOperationCall : OperationCall<CollectionAddOperationImplementation> {
-            public CollectionAddOperationCall(Model.Translation translation, OperationCallExp callExpression, CollectionAddOperationImplementation implementation) : base(translation, callExpression, implementation) { }
+            public CollectionAddOperationCall(Translation translation, OperationCallExp callExpression, CollectionAddOperationImplementation implementation) : base(translation, callExpression, implementation) { }
 
             protected override Expression CreateExpressionCode() {
                 Call call = new Call(new MemberAccess(CallExpression.Source.ExpressionCode, Implementation.name));

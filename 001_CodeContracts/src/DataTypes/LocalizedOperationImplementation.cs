@@ -5,6 +5,8 @@ using Drarora.CodeContracts.Code;
 using Drarora.CodeContracts.Translation.Model;
 using Drarora.Model.OCL.AST;
 using Drarora.Model.OCL.Types;
+using OperationCallExp = Drarora.CodeContracts.Translation.Model.OperationCallExp;
+using VariableExp = Drarora.Model.OCL.AST.VariableExp;
 
 namespace Drarora.CodeContracts.Translation.Implementation {
     class LocalizedOperationImplementation : IOperationImplementation {
@@ -33,7 +35,7 @@ namespace Drarora.CodeContracts.Translation.Implementation {
         class LocalizedOperationCall : OperationCall<LocalizedOperationImplementation> {
             readonly ExpressionContext localeExpressionContext;            
 
-            public LocalizedOperationCall(Model.Translation translation, OperationCallExp callExpression, LocalizedOperationImplementation implementation) : base(translation, callExpression, implementation) { 
+            public LocalizedOperationCall(Translation translation, OperationCallExp callExpression, LocalizedOperationImplementation implementation) : base(translation, callExpression, implementation) { 
                 IModelElement var = callExpression.Node.Environment.Lookup("oclLocale");
                 VariableDeclaration variable;
                 if ((variable = var as VariableDeclaration) != null) {

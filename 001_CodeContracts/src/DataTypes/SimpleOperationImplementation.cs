@@ -2,6 +2,7 @@ using Drarora.CodeContracts.Code;
 using Drarora.CodeContracts.Translation.Model;
 using Drarora.Model.OCL.AST;
 using Drarora.Model.OCL.Types;
+using OperationCallExp = Drarora.CodeContracts.Translation.Model.OperationCallExp;
 
 namespace Drarora.CodeContracts.Translation.Implementation {
     class SimpleOperationImplementation : IOperationImplementation {
@@ -28,7 +29,7 @@ namespace Drarora.CodeContracts.Translation.Implementation {
         #endregion
 
         class SimpleOperationCall : OperationCall<SimpleOperationImplementation> {
-            public SimpleOperationCall(Model.Translation translation, OperationCallExp callExpression, SimpleOperationImplementation implementation) : base(translation, callExpression, implementation) { }
+            public SimpleOperationCall(Translation translation, OperationCallExp callExpression, SimpleOperationImplementation implementation) : base(translation, callExpression, implementation) { }
 
             protected override Expression CreateExpressionCode() {
                 Call call = new Call(new MemberAccess(CallExpression.Source.ExpressionCode, Implementation.name));

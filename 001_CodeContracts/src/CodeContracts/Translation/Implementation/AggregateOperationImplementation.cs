@@ -49,7 +49,7 @@ namespace Drarora.CodeContracts.Translation.Implementation
         binaryOperationContext.SolveAttributes();
         if (CallExpression.Arguments.Count != 0)
         {
-          Translation.AddErrorFormat(Errors.OperationMustBeCalledNArguments, Implementation.name.Name, 0);
+          Translation.AddErrorFormat(Errors.OperationMustBeCalledNArguments, 0, Implementation.name.Name);
           HasError = true;
         }
 

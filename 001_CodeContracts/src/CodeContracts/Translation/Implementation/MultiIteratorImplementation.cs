@@ -31,7 +31,7 @@ namespace Drarora.CodeContracts.Translation.Implementation
       {
         if (CallExpression.Iterators.Count > Implementation.maxIterators)
         {
-          Translation.AddErrorFormat(Errors.IteratorMustHaveNVariables, Implementation.name.Name, Implementation.maxIterators);
+          Translation.AddErrorFormat(Errors.IteratorMustHaveNVariables, Implementation.maxIterators, Implementation.name.Name);
           HasError = true;
         }
         foreach (var i in CallExpression.Iterators)

@@ -5,6 +5,7 @@ using Drarora.Model.OCL;
 using Drarora.Model.OCL.AST;
 using Drarora.Model.OCL.Types;
 using OperationCallExp = Drarora.CodeContracts.Translation.Model.OperationCallExp;
+using TypeExp = Drarora.Model.OCL.AST.TypeExp;
 
 namespace Drarora.CodeContracts.Translation.Implementation
 {
@@ -25,7 +26,7 @@ namespace Drarora.CodeContracts.Translation.Implementation
       {
         if (CallExpression.Arguments.Count != 0)
         {
-          Translation.AddErrorFormat(Errors.OperationMustBeCalledNArguments, Implementation.name.Name, 0);
+          Translation.AddErrorFormat(Errors.OperationMustBeCalledNArguments, 0, Implementation.name.Name);
           HasError = true;
         }
 
@@ -63,7 +64,7 @@ namespace Drarora.CodeContracts.Translation.Implementation
       {
         if (CallExpression.Arguments.Count != 1)
         {
-          Translation.AddErrorFormat(Errors.OperationMustBeCalledNArguments, Implementation.name.Name, 1);
+          Translation.AddErrorFormat(Errors.OperationMustBeCalledNArguments, 1, Implementation.name.Name);
           HasError = true;
           return;
         }

@@ -27,6 +27,8 @@ namespace Drarora.CodeContracts.Translation.Model
 
     public void SolveAttributes()
     {
+      if (constraint.IsStatic)
+        expression.Translation.AddError(Errors.SelfUsedFromStatic);
     }
     public bool HasError
     {

@@ -34,6 +34,7 @@ namespace Drarora.CodeContracts.Translation.Model
         {
             if (VariableReference != null)
             {
+                VariableReference.SolveAttributes();
                 IsOldValue = VariableReference.IsOldValue;
                 IsWrapped = VariableReference.IsWrapped;
                 HasError = VariableReference.HasError;
