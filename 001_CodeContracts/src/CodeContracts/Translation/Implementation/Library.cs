@@ -101,6 +101,11 @@ namespace Drarora.CodeContracts.Translation.Implementation
       var modelOperation = translation.FindOperation(node.ReferredOperation);
       if (modelOperation != null)
         return new ModelOperationImplementation(modelOperation);
+      if (node.Source is Drarora.Model.OCL.AST.TypeExp)
+      {
+        translation.AddError(Errors.ClassLiteralsNotSupported);
+        return error;
+      }
       var name = node.ReferredOperation.Name;
       if (name == "-" && node.Arguments.Count == 0)
         name = "unary-";

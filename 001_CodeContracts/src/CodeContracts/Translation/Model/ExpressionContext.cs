@@ -87,12 +87,7 @@ namespace Drarora.CodeContracts.Translation.Model
             Expression.SolveAttributes();
             if (Expression.HasError)
                 return;
-            if (!IsWrapped && Expression.Expression is Drarora.Model.OCL.AST.TypeExp)
-            {
-                translation.AddError(Errors.ClassLiteralsNotSupported);
-                hasError = true;
-            }
-            else if (NeedOldValue && !Expression.IsOldValue)
+            if (NeedOldValue && !Expression.IsOldValue)
             {
                 translation.AddError(Errors.ExpressionIsNotOldValue);
                 hasError = true;
