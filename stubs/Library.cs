@@ -143,6 +143,7 @@ namespace Drarora.Model.OCL.Types.SystemTypes
             Add("OclAny", "oclIsTypeOf oclIsKindOf", "Y", b);
             Add("OclAny", "oclType", "", c => c.L.Type);
             Add("OclAny", "toString", "", s);
+            Add("OclAny", "oclAsSet", "", c => c.Coll(Set, c.Source));
             Add("OclType", "allInstances", "", c => c.Coll(Set, c.SourceExp == null ? c.L.Any : c.Referred(c.SourceExp)));
             Add("Boolean", "and or xor implies", "B", b);
             Add("Boolean", "not", "", b);

@@ -21,6 +21,7 @@ namespace Drarora.Tests.CodeContracts.Expression
             Translate(settings, "Bag{Bag{1}}->flatten()", "new OclBag(OclCollectionType.Bag(OclInteger.Type), new OclBag(OclInteger.Type, Ocl.Integer(1))).FlattenToBag()");
             Translate(settings, "Set{1}->including('a')", "new OclSet(OclInteger.Type, Ocl.Integer(1)).Including(OclAny.Type, Ocl.String(\"a\"))");
             Translate(settings, "OrderedSet{1}->union(OrderedSet{2.5})", "new OclOrderedSet(OclInteger.Type, Ocl.Integer(1)).Union(OclReal.Type, new OclOrderedSet(OclReal.Type, Ocl.Real(2.5D)))");
+            Translate(settings, "(1).oclAsSet()", "Ocl.AsSet(Ocl.Integer(1), OclInteger.Type)");
             Translate(settings, "Set{1} - Set{2}", "new OclSet(OclInteger.Type, Ocl.Integer(1)) - new OclSet(OclInteger.Type, Ocl.Integer(2))");
         }
 

@@ -85,8 +85,10 @@ namespace Drarora.CodeContracts.Translation.Implementation
         yield return ((CollectionType)type).CollectionKind.ToString();
         yield return "Collection";
       }
-      else if (type == TypesLibrary.Boolean || type == TypesLibrary.String)
-        yield return type == TypesLibrary.Boolean ? "Boolean" : "String";
+      else if (type == TypesLibrary.Boolean)
+        yield return "Boolean";
+      else if (type == TypesLibrary.String)
+        yield return "String";
       else if (type == TypesLibrary.UnlimitedNatural || type == TypesLibrary.Integer || type == TypesLibrary.Real)
       {
         if (type != TypesLibrary.Real)
