@@ -3,9 +3,9 @@ using System.Text;
 
 namespace Drarora.CodeContracts.Code
 {
-  internal enum Access { Default, Public, Private, Protected, Internal }
+  internal enum Access { Default, Public, Private, Internal }
 
-  internal enum TypeType { Class, Interface, Struct, Enum }
+  internal enum TypeType { Class, Interface, Struct }
 
   internal enum MethodType { Default, Abstract, Sealed, Static, Virtual, Override }
 

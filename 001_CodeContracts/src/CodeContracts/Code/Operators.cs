@@ -4,9 +4,9 @@ namespace Drarora.CodeContracts.Code
 {
   internal class BinaryOperator : Expression
   {
-    public enum OperatorKind { Lambda, Assign, Add, Subtract, Multiply, Divide, Equal, NotEqual, Less, LessOrEqual, Greater, GreaterOrEqual, And, Or }
-    private static readonly string[] symbols = { "=>", "=", "+", "-", "*", "/", "==", "!=", "<", "<=", ">", ">=", "&&", "||" };
-    private static readonly int[] precedences = { Assignment, Assignment, 70, 70, 80, 80, 50, 50, 60, 60, 60, 60, 40, 30 };
+    public enum OperatorKind { Lambda, Assign, Add, Subtract, Multiply, Divide, Equal, NotEqual, Less, LessOrEqual, Greater, GreaterOrEqual, And }
+    private static readonly string[] symbols = { "=>", "=", "+", "-", "*", "/", "==", "!=", "<", "<=", ">", ">=", "&&" };
+    private static readonly int[] precedences = { Assignment, Assignment, 70, 70, 80, 80, 50, 50, 60, 60, 60, 60, 40 };
 
     public OperatorKind Kind { get; private set; }
     public Expression Left { get; private set; }
@@ -35,7 +35,7 @@ namespace Drarora.CodeContracts.Code
 
   internal class UnaryOperator : Expression
   {
-    public enum OperatorKind { Minus, Not }
+    public enum OperatorKind { Minus }
 
     public OperatorKind Kind { get; private set; }
     public Expression Operand { get; private set; }
@@ -49,7 +49,7 @@ namespace Drarora.CodeContracts.Code
 
     public override void Generate(StringBuilder sb)
     {
-      sb.Append(Kind == OperatorKind.Minus ? "-" : "!");
+      sb.Append("-");
       Child(sb, Operand, Unary + 1);
     }
   }
