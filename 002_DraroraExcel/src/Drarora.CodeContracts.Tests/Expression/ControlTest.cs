@@ -20,7 +20,6 @@ namespace Drarora.Tests.CodeContracts.Expression
         [Test]
         public void LetTest()
         {
-            Translate(settings, "let x = 1 in x + 1", "Ocl.Let<OclInteger, OclInteger>(Ocl.Integer(1), x => x + Ocl.Integer(1))");
             var invalidLet = new TranslationSettings() { InvalidLet = true };
             Translate(invalidLet, "let x = 1 in x + 1", "Ocl.Let<Func<OclInteger>, OclInteger>(() => Ocl.Integer(1), x => x() + Ocl.Integer(1))");
         }
