@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Text;
-using System.Text.RegularExpressions;
 using NUnit.Framework;
 using Drarora.CodeContracts.Translation;
 using Drarora.CodeContracts.Translation.Model;
 using Drarora.Model.OCL;
 using Drarora.Model.OCL.AST;
 using Drarora.Model.OCL.TypesTable;
+using Drarora.Tests.CodeContracts.Types;
 
 namespace Drarora.Tests.CodeContracts.Expression
 {
@@ -32,13 +32,8 @@ namespace Drarora.Tests.CodeContracts.Expression
             context.CreateCode();
             var code = new StringBuilder();
             context.ExpressionCode.Generate(code);
-            Assert.AreEqual(Fold(expected), Fold(code.ToString()));
+            Assert.AreEqual(TypesTestUtils.Fold(expected), TypesTestUtils.Fold(code.ToString()));
             return translation.Errors;
-        }
-
-        public static string Fold(string code)
-        {
-            return Regex.Replace(code.Trim(), @"\s+", " ");
         }
     }
 }
