@@ -63,17 +63,11 @@ namespace Drarora.CodeContracts.Code
     }
   }
 
-  internal class Keyword : Expression
+  internal class Keyword : Identifier
   {
-    public string Name { get; private set; }
     public Keyword(string name)
+      : base(name)
     {
-      Name = name;
-    }
-
-    public override void Generate(StringBuilder sb)
-    {
-      sb.Append(Name);
     }
   }
 

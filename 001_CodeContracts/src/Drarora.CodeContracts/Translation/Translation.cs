@@ -48,9 +48,7 @@ namespace Drarora.CodeContracts.Translation
 
         public IType FindType(Classifier type)
         {
-            IType t;
-            types.TryGetValue(type, out t);
-            return t;
+            return types.GetValueOrDefault(type);
         }
 
         public void MapType(Classifier type, IType t)
@@ -60,9 +58,7 @@ namespace Drarora.CodeContracts.Translation
 
         public Property FindProperty(HostProperty p)
         {
-            Property property;
-            properties.TryGetValue(p, out property);
-            return property;
+            return properties.GetValueOrDefault(p);
         }
 
         public void MapProperty(HostProperty p, Property property)
@@ -72,9 +68,7 @@ namespace Drarora.CodeContracts.Translation
 
         public Operation FindOperation(HostOperation o)
         {
-            Operation operation;
-            operations.TryGetValue(o, out operation);
-            return operation;
+            return operations.GetValueOrDefault(o);
         }
 
         public void MapOperation(HostOperation o, Operation operation)
@@ -84,9 +78,7 @@ namespace Drarora.CodeContracts.Translation
 
         public IVariable FindVariable(VariableDeclaration v)
         {
-            IVariable variable;
-            variables.TryGetValue(v, out variable);
-            return variable;
+            return variables.GetValueOrDefault(v);
         }
 
         public void MapVariable(VariableDeclaration v, IVariable variable)
