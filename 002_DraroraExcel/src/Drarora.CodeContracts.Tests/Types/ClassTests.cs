@@ -24,6 +24,12 @@ namespace Drarora.Tests.CodeContracts.Types
                 "public class A { public virtual string Name { get; set; } public virtual int Age { get; set; } public virtual IEnumerable<B> Items { get; set; } " +
                 "public virtual void Run() { throw new NotImplementedException(); } [ContractInvariantMethod] private void Invariants() { " +
                 "Contract.Invariant(this.Name != null); Contract.Invariant(this.Items != null); Contract.Invariant((bool)(Ocl.Integer(this.Age) >= Ocl.Integer(0))); } }");
+            var shop = new PIMSchema();
+            shop.AddAttribute(shop.AddClass("Shop"), "stock", shop.Integer);
+            files = Translate(shop, "context Shop inv: let n = self.stock in n > 0", out errors, new TranslationSettings { InvalidLet = true });
+            CollectionAssert.IsEmpty(errors);
+            AssertFile(files, "Shop.cs", "using System; using System.Diagnostics.Contracts; using Drarora.SupportingClasses; public class Shop { public virtual int Stock { get; set; } " +
+                "[ContractInvariantMethod] private void Invariants() { Contract.Invariant((bool)Ocl.Let<Func<OclInteger>, OclBoolean>(() => Ocl.Integer(this.Stock), n => n() > Ocl.Integer(0))); } }");
         }
 
         [Test]

@@ -25,7 +25,7 @@ namespace Drarora.CodeContracts.Translation.Model
     {
         private static readonly string[,] usings =
         {
-            { "System", @"\b(NotImplemented)?Exception\b" },
+            { "System", @"\b((NotImplemented)?Exception\b|Func<)" },
             { "System.Collections.Generic", @"\bIEnumerable<" },
             { "System.Diagnostics.Contracts", @"\bContract(\.|Class|InvariantMethod)" },
             { "System.Linq", @"\.Count\(\)" },
