@@ -61,8 +61,7 @@ namespace Drarora.CodeContracts.Translation
             }
             else if (type is PIMBridgeDataType || type is PIMBridgeEnumeration)
             {
-                translation.FindType(type);
-                return Nullable(new Identifier(type.Name), nullable);
+                return Nullable(translation.FindType(type).UsedName, nullable);
             }
             else if (type is CollectionType)
             {

@@ -20,6 +20,10 @@ namespace Drarora.Tests.CodeContracts.Types
             AssertFile(files, "E.cs", "public enum E { A, BC, }");
             AssertFile(files, "A.cs", "using System.Diagnostics.Contracts; using Drarora.SupportingClasses; public class A { public virtual E E { get; set; } " +
                 "[ContractInvariantMethod] private void Invariants() { Contract.Invariant((bool)(Ocl.Enum<E>(this.E) != Ocl.Enum<E>(E.A))); } }");
+
+            s = new PIMSchema();
+            s.AddAttribute(s.AddClass("A"), "e", s.AddEnumeration("colour"));
+            AssertFile(Translate(s, null, out errors), "A.cs", "public class A { public virtual Colour E { get; set; } }");
         }
 
         [Test]
