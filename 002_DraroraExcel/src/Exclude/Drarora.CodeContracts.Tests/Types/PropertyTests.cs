@@ -57,7 +57,7 @@ namespace Drarora.Tests.CodeContracts.Types
       var a = s.AddClass("A");
       var i1 = s.AddAttribute(a, "attr", s.Integer);
       i1.IsStatic = true;
-      TestUtils.TestSingleFileTranslation(s.Schema, "public class A { private static int attr; public static int Attr { get { return this.attr; } set { this.attr = value; } } }", settings);
+      TestUtils.TestSingleFileTranslation(s.Schema, "public class A { private static int attr; public static int Attr { get { return A.attr; } set { A.attr = value; } } }", settings);
     }
 
     [Test]
