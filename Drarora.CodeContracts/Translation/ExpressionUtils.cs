@@ -14,8 +14,7 @@ namespace Drarora.CodeContracts.Translation
 
         public Expression TupleGetExpression(Expression tupleExpression, Expression typeExpression, string partName)
         {
-            MemberAccess ma = new MemberAccess(tupleExpression, new Generic(new Identifier("Get"), typeExpression));
-            return new Call(ma,new StringLiteral(partName));
+            return new Call(new MemberAccess(tupleExpression, new Generic(new Identifier("Get"), typeExpression)), new StringLiteral(partName));
         }
 
         public Expression UnwrapResultExpression(Expression tupleExpression, Classifier type, PropertyType propertyType, string name)
@@ -26,8 +25,7 @@ namespace Drarora.CodeContracts.Translation
         public Expression WrapResultExpression(Classifier type, Classifier expectedType, string name, Expression exp)
         {
             Expression get = new MemberAccess(new Identifier("OclTuple"), new Identifier("Part"));
-            Call partCall = new Call(get, new StringLiteral(name), translation.TypeUtils.GetTypeExpressionCode(type), translation.TypeUtils.WrapExpression(exp, type, expectedType));
-            return partCall;
+            return new Call(get, new StringLiteral(name), translation.TypeUtils.GetTypeExpressionCode(type), translation.TypeUtils.WrapExpression(exp, type, expectedType));
         }
 
         public Expression InitializedVariableExpression(Expression type, Identifier name, Expression init)
@@ -56,22 +54,22 @@ namespace Drarora.CodeContracts.Translation
                 new Generic(name, translation.TypeUtils.GetWrappedTypeCode(expectedType))));
         }
 
-        public Expression LetExpressionCode(Expression variableName, Expression variableType, Expression variableExpresion, Expression bodyType, Expression bodyExpression)
+        public Expression LetExpressionCode(Expression variableName, Expression variableType, Expression variableExpression, Expression bodyType, Expression bodyExpression)
         {
             Expression body = new BinaryOperator(BinaryOperator.OperatorKind.Lambda, variableName, bodyExpression);
 
             Expression generic = new Generic(new Identifier("Let"), variableType, bodyType);
 
-            return new Call(new MemberAccess(new Identifier("Ocl"), generic), variableExpresion, body);
+            return new Call(new MemberAccess(new Identifier("Ocl"), generic), variableExpression, body);
         }
 
-        public Expression LetExpressionCode(Expression variableName, Expression variableType, Expression variableExpresion, Expression bodyExpression)
+        public Expression LetExpressionCode(Expression variableName, Expression variableType, Expression variableExpression, Expression bodyExpression)
         {
             Expression body = new BinaryOperator(BinaryOperator.OperatorKind.Lambda, variableName, bodyExpression);
 
             Expression generic = new Generic(new Identifier("Let"), variableType);
 
-            return new Call(new MemberAccess(new Identifier("Ocl"), generic), variableExpresion, body);
+            return new Call(new MemberAccess(new Identifier("Ocl"), generic), variableExpression, body);
         }
 
         public Expression NullaryLambda(Expression exp)

@@ -265,7 +265,7 @@ namespace Drarora.CodeContracts.Translation
             }
             else if (element is PIMBridgeEnumeration)
             {
-                Enumeration e = (Enumeration)translation.FindType(element);
+                IType e = translation.FindType(element);
                 MemberAccess oma = new MemberAccess(new Identifier("Ocl"), 
                     new Generic(new Identifier("Enum" + GetCollectionKindString(expType.CollectionKind)), e.UsedName));
                 return new Call(oma, inner);
@@ -302,7 +302,7 @@ namespace Drarora.CodeContracts.Translation
             }
             else if (expType is PIMBridgeEnumeration)
             {
-                Enumeration e = (Enumeration)translation.FindType(expType);
+                IType e = translation.FindType(expType);
                 MemberAccess oma = new MemberAccess(new Identifier("Ocl"), new Generic(new Identifier("Enum"), e.UsedName));
                 return new Call(oma, inner);
             }

@@ -32,12 +32,12 @@ namespace Drarora.CodeContracts.Translation.Implementation
           : base(translation, callExpression, implementation)
       { 
         elementType = ((CollectionType)callExpression.Source.Expression.Expression.Type).ElementType;
-        var leftExp = new VariableDeclaration("a", elementType, null, VariableKind.Iterator);
-        leftOperand = new Variable(Translation, leftExp, callExpression.Context.Namespace);
-        var rightExp = new VariableDeclaration("b", elementType, null, VariableKind.Iterator);
-        rightOperand = new Variable(Translation, rightExp, callExpression.Context.Namespace);
-        var acc = elementType.LookupOperation(implementation.binaryOperationName, new Classifier[] { elementType });
-        var innerCall = new Drarora.Model.OCL.AST.OperationCallExp(new Drarora.Model.OCL.AST.VariableExp(leftExp), false, acc, new List<OclExpression>() { new Drarora.Model.OCL.AST.VariableExp(rightExp) });
+        var leftDeclaration = new VariableDeclaration("a", elementType, null, VariableKind.Iterator);
+        leftOperand = new Variable(Translation, leftDeclaration, callExpression.Context.Namespace);
+        var rightDeclaration = new VariableDeclaration("b", elementType, null, VariableKind.Iterator);
+        rightOperand = new Variable(Translation, rightDeclaration, callExpression.Context.Namespace);
+        var binaryOperation = elementType.LookupOperation(implementation.binaryOperationName, new Classifier[] { elementType });
+        var innerCall = new Drarora.Model.OCL.AST.OperationCallExp(new Drarora.Model.OCL.AST.VariableExp(leftDeclaration), false, binaryOperation, new List<OclExpression>() { new Drarora.Model.OCL.AST.VariableExp(rightDeclaration) });
         binaryOperationContext = ExpressionContext.Wrapped(translation, innerCall, elementType, callExpression.Context);
 
       }

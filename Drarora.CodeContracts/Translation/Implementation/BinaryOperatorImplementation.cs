@@ -22,8 +22,7 @@ namespace Drarora.CodeContracts.Translation.Implementation
 
       protected override Expression CreateExpressionCode()
       {
-        var result = new BinaryOperator(Implementation.kind, CallExpression.Source.ExpressionCode, CallExpression.Arguments[0].ExpressionCode);
-        return result;
+        return new BinaryOperator(Implementation.kind, CallExpression.Source.ExpressionCode, CallExpression.Arguments[0].ExpressionCode);
       }
 
 

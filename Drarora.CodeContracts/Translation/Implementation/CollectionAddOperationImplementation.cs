@@ -12,11 +12,11 @@ namespace Drarora.CodeContracts.Translation.Implementation {
         readonly Identifier name;
         readonly int typeArgumentIndex;
 
-        public CollectionAddOperationImplementation(string name, int argindex) : this(new Identifier(name), argindex) { }
+        public CollectionAddOperationImplementation(string name, int typeArgumentIndex) : this(new Identifier(name), typeArgumentIndex) { }
 
-        public CollectionAddOperationImplementation(Identifier name, int argindex) {
+        public CollectionAddOperationImplementation(Identifier name, int typeArgumentIndex) {
             this.name = name;
-            this.typeArgumentIndex = argindex;
+            this.typeArgumentIndex = typeArgumentIndex;
         }
 
         #region IOperationImplementation Members

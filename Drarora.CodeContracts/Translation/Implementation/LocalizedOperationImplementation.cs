@@ -36,12 +36,10 @@ namespace Drarora.CodeContracts.Translation.Implementation {
             readonly ExpressionContext localeExpressionContext;            
 
             public LocalizedOperationCall(Translation translation, OperationCallExp callExpression, LocalizedOperationImplementation implementation) : base(translation, callExpression, implementation) { 
-                IModelElement var = callExpression.Node.Environment.Lookup("oclLocale");
-                VariableDeclaration variable;
-                if ((variable = var as VariableDeclaration) != null) {
+                VariableDeclaration variable = callExpression.Node.Environment.Lookup("oclLocale") as VariableDeclaration;
+                if (variable != null) {
                     //we have default argument
-                    VariableExp exp = new VariableExp(variable);
-                    this.localeExpressionContext = ExpressionContext.Wrapped(Translation, exp, Translation.Library.TypesLibrary.String, CallExpression.Context);
+                    this.localeExpressionContext = ExpressionContext.Wrapped(Translation, new VariableExp(variable), Translation.Library.TypesLibrary.String, CallExpression.Context);
                 }
             }
 

@@ -19,10 +19,10 @@ namespace Drarora.CodeContracts.Translation.Implementation
       : this(new Identifier(name), maxIterators)
     { }
 
-    class MultipleIteratorImplementationCall : IteratorCall<MultiIteratorImplementation>
+    class MultiIteratorCall : IteratorCall<MultiIteratorImplementation>
     {
       private Classifier iteratorType;
-      public MultipleIteratorImplementationCall(Translation translation, IteratorExp expression, MultiIteratorImplementation implementation)
+      public MultiIteratorCall(Translation translation, IteratorExp expression, MultiIteratorImplementation implementation)
       : base(translation, expression, implementation)
       {
       }
@@ -64,17 +64,13 @@ namespace Drarora.CodeContracts.Translation.Implementation
         var lambda = new BinaryOperator(BinaryOperator.OperatorKind.Lambda, CreateArgumentListCode(), CallExpression.Body.ExpressionCode);
         var genericType = new[] { CallExpression.Translation.TypeUtils.GetWrappedTypeCode(iteratorType) };
         
-        var result = new Call(new MemberAccess(CallExpression.Source.ExpressionCode, new Generic(Implementation.name, genericType)))
-        {
-          Arguments = { lambda }
-        };
-        return result;
+        return new Call(new MemberAccess(CallExpression.Source.ExpressionCode, new Generic(Implementation.name, genericType)), lambda);
       }
     }
 
     public IExpression CreateCall(IteratorExp expression)
     {
-      return new MultipleIteratorImplementationCall(expression.Translation, expression, this);
+      return new MultiIteratorCall(expression.Translation, expression, this);
     }
   }
 

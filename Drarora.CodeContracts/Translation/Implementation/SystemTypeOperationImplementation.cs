@@ -35,8 +35,7 @@ namespace Drarora.CodeContracts.Translation.Implementation
       protected override Expression CreateExpressionCode()
       {
         var elementType = Translation.TypeUtils.GetTypeExpressionCode(CallExpression.Source.Expression.Expression.Type);
-        var result = new Call(new MemberAccess(Implementation.type, Implementation.name), CallExpression.Source.ExpressionCode, elementType);
-        return result;
+        return new Call(new MemberAccess(Implementation.type, Implementation.name), CallExpression.Source.ExpressionCode, elementType);
       }
     }
 
@@ -84,9 +83,7 @@ namespace Drarora.CodeContracts.Translation.Implementation
         var typeExpression = Translation.TypeUtils.GetTypeExpressionCode(type);
 
         Expression generic = new Generic(Implementation.name, elementType);
-        var result = new Call(new MemberAccess(Implementation.type, generic), CallExpression.Source.ExpressionCode, typeExpression);
-
-        return result;
+        return new Call(new MemberAccess(Implementation.type, generic), CallExpression.Source.ExpressionCode, typeExpression);
       }
     }
 

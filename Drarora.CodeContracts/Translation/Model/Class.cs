@@ -17,9 +17,9 @@ namespace Drarora.CodeContracts.Translation.Model
             base.FindOverridenProperties(newProperty);
             foreach (var implementedInterface in Node.ImplementedInterfaces)
             {
-                var didProperty = implementedInterface.LookupProperty(newProperty.Node.Name);
-                if (didProperty != null)
-                    newProperty.ImplementedProperties.AddUnique(Translation.FindProperty(didProperty));
+                var interfaceProperty = implementedInterface.LookupProperty(newProperty.Node.Name);
+                if (interfaceProperty != null)
+                    newProperty.ImplementedProperties.AddUnique(Translation.FindProperty(interfaceProperty));
             }
         }
 
@@ -30,9 +30,9 @@ namespace Drarora.CodeContracts.Translation.Model
             foreach (var implementedInterface in Node.ImplementedInterfaces)
             {
                 
-                var didOperation = implementedInterface.LookupOperation(newOperation.Node.Name, paramTypes);
-                if (didOperation != null)
-                    newOperation.ImplementedOperations.AddUnique(Translation.FindOperation(didOperation));
+                var interfaceOperation = implementedInterface.LookupOperation(newOperation.Node.Name, paramTypes);
+                if (interfaceOperation != null)
+                    newOperation.ImplementedOperations.AddUnique(Translation.FindOperation(interfaceOperation));
             }
         }
 
@@ -70,14 +70,12 @@ namespace Drarora.CodeContracts.Translation.Model
 
             if (Node.SuperClassifier is PIMBridgeClass)
             {
-                Class super = (Class) Translation.FindType(Node.SuperClassifier);
-                code.Bases.Add(super.UsedName);
+                code.Bases.Add(Translation.FindType(Node.SuperClassifier).UsedName);
             }
 
             foreach (var implementedInterface in Node.ImplementedInterfaces)
             {
-                Interface iface = (Interface)Translation.FindType(implementedInterface);
-                code.Bases.Add(iface.UsedName);
+                code.Bases.Add(Translation.FindType(implementedInterface).UsedName);
             }
         }
 

@@ -22,9 +22,8 @@ namespace Drarora.CodeContracts.Translation.Model {
         }
 
         public void SolveAttributes() {
-            Boolean o = this.Parent.IsOldValue;
-            this.First.NeedOldValue = o;
-            this.Last.NeedOldValue = o;
+            this.First.NeedOldValue = this.Parent.IsOldValue;
+            this.Last.NeedOldValue = this.Parent.IsOldValue;
             this.First.SolveAttributes();
             this.Last.SolveAttributes();
         }

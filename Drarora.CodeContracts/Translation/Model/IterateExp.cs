@@ -54,8 +54,7 @@ namespace Drarora.CodeContracts.Translation.Model
             var ma = new MemberAccess(Source.ExpressionCode, new Identifier("Iterate"));
             var generic = new Generic(ma, Translation.TypeUtils.GetWrappedTypeCode(iteratorVariable.Node.PropertyType), Translation.TypeUtils.GetWrappedTypeCode(accumulatorVariable.Node.PropertyType));
             var method = new BinaryOperator(BinaryOperator.OperatorKind.Lambda, args, Body.ExpressionCode);
-            var call = new Call(generic, Init.ExpressionCode, method);
-            return call;
+            return new Call(generic, Init.ExpressionCode, method);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Drarora.CodeContracts.Translation.Model
         public IteratorExp(Translation t, Drarora.Model.OCL.AST.IteratorExp e, IOclExpressionContext context)
             :base(t, e, context)
         {
-            iterators = e.Iterator.Select(@var => new Variable(t, @var, context.Namespace)).ToList();
+            iterators = e.Iterator.Select(iterator => new Variable(t, iterator, context.Namespace)).ToList();
             Source = ExpressionContext.Wrapped(t, e.Source, e.Source.Type, context);
             var collectionType = (CollectionType)e.Source.Type;
             IteratorOperation iteratorImplementation = collectionType.LookupIteratorOperation(e.IteratorName);

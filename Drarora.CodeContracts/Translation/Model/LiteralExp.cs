@@ -44,7 +44,7 @@ namespace Drarora.CodeContracts.Translation.Model
     }
 
     ///<summary>
-    /// [ <i>'</i>|<i>"</i><i>Any text,Â apart</i> from <i>'</i>|<i>"</i><i>"</i> or <code>\</code> and <b>LF</b>: <b>Character</b>|<i>'</i> <code>\</code> <i>L</i>|<i>P</i|<i>N</i>|<i>S</i> { <code>|</code> <i>L</i>|<i>P</i>|<i>N</i>|<i>S</i> } <i>'</i><i>or"</i> |<i>'</i>|<i>"</i>| <code>\\</code> |<code>\n</code> <b>LF</b> |<code>\t</code> <b>TAB</b>|<code>\a</code> <b>BEL</b>|<code>\b</code> <b>BACKSPACE</b>|<code>\f</code> <b>FF</b>|<code>\v</code> <b>VT</b>|<code>\r</code> <b>CR</b>|<code>\x</code> <b>HT { HT }</b> | <code>\u</code> HT HT HT HT ]
+    /// [ <i>'</i>|<i>"</i><i>Any text, apart</i> from <i>'</i>|<i>"</i><i>"</i> or <code>\</code> and <b>LF</b>: <b>Character</b>|<i>'</i> <code>\</code> <i>L</i>|<i>P</i|<i>N</i>|<i>S</i> { <code>|</code> <i>L</i>|<i>P</i>|<i>N</i>|<i>S</i> } <i>'</i><i>or"</i> |<i>'</i>|<i>"</i>| <code>\\</code> |<code>\n</code> <b>LF</b> |<code>\t</code> <b>TAB</b>|<code>\a</code> <b>BEL</b>|<code>\b</code> <b>BACKSPACE</b>|<code>\f</code> <b>FF</b>|<code>\v</code> <b>VT</b>|<code>\r</code> <b>CR</b>|<code>\x</code> <b>HT { HT }</b> | <code>\u</code> HT HT HT HT ]
     ///</summary>
     class StringLiteralExp : LiteralExp<Drarora.Model.OCL.AST.StringLiteralExp>
     {

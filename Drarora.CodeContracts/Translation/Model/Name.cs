@@ -6,7 +6,8 @@ namespace Drarora.CodeContracts.Translation.Model {
         private Identifier used;
 
         public Name(Namespace n, string suggested) {
-            this.suggested = suggested;n.AddName(this);
+            this.suggested = suggested;
+            n.AddName(this);
         }
 
         public Identifier Used { get { return this.used; } }

@@ -11,9 +11,9 @@ namespace Drarora.CodeContracts.Translation.Model {
             get { return this.name.Used; }
         }
 
-        public Variable(Translation t, VariableDeclaration var, Namespace ownerNamespace) : base(t, var) {
-            t.MapVariable(var, this);
-            this.name = new Name(ownerNamespace, Code.CSharpHelpers.LowerCaseName(var.Name));
+        public Variable(Translation t, VariableDeclaration declaration, Namespace ownerNamespace) : base(t, declaration) {
+            t.MapVariable(declaration, this);
+            this.name = new Name(ownerNamespace, Code.CSharpHelpers.LowerCaseName(declaration.Name));
         }
 
         public void SolveAttributes() { }
